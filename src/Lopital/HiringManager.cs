@@ -881,6 +881,21 @@ namespace Lopital
                     entity.GetComponent<EmployeeComponent>().m_state.m_employeeType = LopitalTypes.CharacterJanitor;
                     entityListSave.m_entities.Add(new EntitySave(entity));
                 }
+                foreach (GLib.Entity entity in availableCharacters.m_availablePharmacologists)
+                {
+                    entity.GetComponent<EmployeeComponent>().m_state.m_employeeType = LopitalTypes.CharacterPharmacologist;
+                    entityListSave.m_entities.Add(new EntitySave(entity));
+                }
+                foreach (GLib.Entity entity in availableCharacters.m_availableVendorJanitors)
+                {
+                    entity.GetComponent<EmployeeComponent>().m_state.m_employeeType = LopitalTypes.CharacterVendorJanitor;
+                    entityListSave.m_entities.Add(new EntitySave(entity));
+                }
+                foreach (GLib.Entity entity in availableCharacters.m_availableManagerJanitors)
+                {
+                    entity.GetComponent<EmployeeComponent>().m_state.m_employeeType = LopitalTypes.CharacterManagerJanitor;
+                    entityListSave.m_entities.Add(new EntitySave(entity));
+                }
             }
             return entityListSave;
         }

@@ -1,0 +1,89 @@
+using System.Collections.Generic;
+using GLib;
+
+namespace Lopital
+{
+    /// <summary>
+    /// Builds characters: staff candidates, patients, and entities rebuilt from saves.
+    /// </summary>
+    public static class LopitalEntityFactory
+    {
+        public static Entity CreateCharacterDoctor(GameDBDepartment department, Floor floor, Vector2i position, int minLevel, int maxLevel, GameDBSkill specialization = null)
+        {
+            Entity entity = CreateEmployee(floor, position, minLevel, maxLevel, specialization);
+            entity.AddComponent(new BehaviorDoctor());
+            return entity;
+        }
+
+        public static Entity CreateCharacterNurse(Floor floor, Vector2i position, int minLevel, int maxLevel, GameDBSkill specialization = null)
+        {
+            Entity entity = CreateEmployee(floor, position, minLevel, maxLevel, specialization);
+            entity.AddComponent(new BehaviorNurse());
+            return entity;
+        }
+
+        public static Entity CreateCharacterLabSpecialist(GameDBDepartment department, Floor floor, Vector2i position, int minLevel, int maxLevel, GameDBSkill specialization = null)
+        {
+            Entity entity = CreateEmployee(floor, position, minLevel, maxLevel, specialization);
+            entity.AddComponent(new BehaviorLabSpecialist());
+            return entity;
+        }
+
+        public static Entity CreateCharacterJanitor(Floor floor, Vector2i position, int minLevel, int maxLevel, GameDBSkill specialization = null)
+        {
+            Entity entity = CreateEmployee(floor, position, minLevel, maxLevel, specialization);
+            entity.AddComponent(new BehaviorJanitor());
+            return entity;
+        }
+
+        /// <summary>
+        /// A staff member with a level in [minLevel, maxLevel), the specialization as its first
+        /// one, default clothes and one perk drawn from the database's perks.
+        /// </summary>
+        private static Entity CreateEmployee(Floor floor, Vector2i position, int minLevel, int maxLevel, GameDBSkill specialization)
+        {
+            Entity entity = new Entity();
+            EmployeeComponent employee = entity.AddComponent(new EmployeeComponent());
+            employee.m_state.m_level = UnityEngine.Random.Range(minLevel, maxLevel);
+            if (specialization != null)
+            {
+                employee.m_state.m_skillSet.m_specialization1 = new Skill { m_gameDBSkill = specialization };
+            }
+            entity.AddComponent(new AnimModelComponent());
+            entity.AddComponent(new WalkComponent()).AddToHospital(position, floor);
+            PerkComponent perks = entity.AddComponent(new PerkComponent());
+            List<GameDBPerk> allPerks = Database.Instance.GetEntries<GameDBPerk>();
+            if (allPerks.Count > 0)
+            {
+                perks.m_perkSet.m_perks.Add(allPerks[UnityEngine.Random.Range(0, allPerks.Count)]);
+            }
+            return entity;
+        }
+
+        public static Entity CreateCharacterPatient(Floor floor, Vector2i position, GameDBMedicalCondition medicalCondition, PatientMobility mobility, GameDBInsuranceCompany insuranceCompany, int index, string occupation)
+        {
+            Entity entity = new Entity();
+            BehaviorPatient patient = entity.AddComponent(new BehaviorPatient());
+            patient.m_state.m_medicalCondition = medicalCondition;
+            patient.m_state.m_mobility = mobility;
+            patient.m_state.m_insuranceCompany = insuranceCompany;
+            patient.m_state.m_index = index;
+            patient.m_state.m_occupation = occupation;
+            entity.AddComponent(new WalkComponent()).AddToHospital(position, floor);
+            return entity;
+        }
+
+        /// <summary>
+        /// Rebuilds an entity from its save alone.
+        /// </summary>
+        public static Entity LoadEntity(EntitySave entitySave, Floor floor)
+        {
+            Entity entity = new Entity();
+            foreach (ComponentSave componentSave in entitySave.m_components)
+            {
+                entity.AddComponent(componentSave.Load());
+            }
+            return entity;
+        }
+    }
+}
