@@ -10,40 +10,34 @@ namespace Lopital
     {
         public static Entity CreateCharacterDoctor(GameDBDepartment department, Floor floor, Vector2i position, int minLevel, int maxLevel, GameDBSkill specialization = null)
         {
-            Entity entity = CreateEmployee(floor, position, minLevel, maxLevel, specialization);
-            entity.AddComponent(new BehaviorDoctor());
-            return entity;
+            return CreateEmployee<BehaviorDoctor>(floor, position, minLevel, maxLevel, specialization);
         }
 
         public static Entity CreateCharacterNurse(Floor floor, Vector2i position, int minLevel, int maxLevel, GameDBSkill specialization = null)
         {
-            Entity entity = CreateEmployee(floor, position, minLevel, maxLevel, specialization);
-            entity.AddComponent(new BehaviorNurse());
-            return entity;
+            return CreateEmployee<BehaviorNurse>(floor, position, minLevel, maxLevel, specialization);
         }
 
         public static Entity CreateCharacterLabSpecialist(GameDBDepartment department, Floor floor, Vector2i position, int minLevel, int maxLevel, GameDBSkill specialization = null)
         {
-            Entity entity = CreateEmployee(floor, position, minLevel, maxLevel, specialization);
-            entity.AddComponent(new BehaviorLabSpecialist());
-            return entity;
+            return CreateEmployee<BehaviorLabSpecialist>(floor, position, minLevel, maxLevel, specialization);
         }
 
         public static Entity CreateCharacterJanitor(Floor floor, Vector2i position, int minLevel, int maxLevel, GameDBSkill specialization = null)
         {
-            Entity entity = CreateEmployee(floor, position, minLevel, maxLevel, specialization);
-            entity.AddComponent(new BehaviorJanitor());
-            return entity;
+            return CreateEmployee<BehaviorJanitor>(floor, position, minLevel, maxLevel, specialization);
         }
 
         /// <summary>
-        /// A staff member with a level in [minLevel, maxLevel), the specialization as its first
-        /// one, default clothes and one perk drawn from the database's perks.
+        /// A staff member with the behaviour of its kind, a level in [minLevel, maxLevel), the
+        /// specialization as its first one, default clothes and one perk drawn from the database's
+        /// perks.
         /// </summary>
-        private static Entity CreateEmployee(Floor floor, Vector2i position, int minLevel, int maxLevel, GameDBSkill specialization)
+        private static Entity CreateEmployee<TBehavior>(Floor floor, Vector2i position, int minLevel, int maxLevel, GameDBSkill specialization) where TBehavior : EntityComponent, new()
         {
             Entity entity = new Entity();
             EmployeeComponent employee = entity.AddComponent(new EmployeeComponent());
+            entity.AddComponent(new TBehavior());
             employee.m_state.m_level = UnityEngine.Random.Range(minLevel, maxLevel);
             if (specialization != null)
             {
