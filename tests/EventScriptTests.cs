@@ -88,15 +88,23 @@ namespace Lopital.Tests
             Assert.Equal(4.5f, script.GetRemainingTimeHours(), 3);
         }
 
-        [Fact]
-        public void CrashSuccessPaysTheCappedStreakRewardAndCounts()
+        /// <summary>
+        /// A crash started two successful events into a streak, with four crashes handled before.
+        /// </summary>
+        private static EventScriptCrash StartCrashOnAStreak(int crashesInRow)
         {
             TestWorld.Start();
             Hospital.Instance.m_state.m_successfulEventsInARow = 2;
             InsuranceManager.Instance.m_state.m_successfulEventsInARow = 2;
             InsuranceManager.Instance.m_state.m_successfulEventsOfType.Put("EVENT_CRASH", 4);
-            InsuranceManager.Instance.m_state.m_successfulEventsOfTypeInRow.Put("EVENT_CRASH", 1);
-            EventScriptCrash script = StartEvent<EventScriptCrash>("EVENT_CRASH");
+            InsuranceManager.Instance.m_state.m_successfulEventsOfTypeInRow.Put("EVENT_CRASH", crashesInRow);
+            return StartEvent<EventScriptCrash>("EVENT_CRASH");
+        }
+
+        [Fact]
+        public void CrashSuccessPaysTheCappedStreakRewardAndCounts()
+        {
+            EventScriptCrash script = StartCrashOnAStreak(1);
             List<BehaviorPatient> patients = Patients(script);
             patients.ForEach(Treat);
 
@@ -121,12 +129,7 @@ namespace Lopital.Tests
         [InlineData("timeout")]
         public void CrashFailureChargesThePenaltyAndResetsTheStreaks(string cause)
         {
-            TestWorld.Start();
-            Hospital.Instance.m_state.m_successfulEventsInARow = 2;
-            InsuranceManager.Instance.m_state.m_successfulEventsInARow = 2;
-            InsuranceManager.Instance.m_state.m_successfulEventsOfType.Put("EVENT_CRASH", 4);
-            InsuranceManager.Instance.m_state.m_successfulEventsOfTypeInRow.Put("EVENT_CRASH", 2);
-            EventScriptCrash script = StartEvent<EventScriptCrash>("EVENT_CRASH");
+            EventScriptCrash script = StartCrashOnAStreak(2);
             List<BehaviorPatient> patients = Patients(script);
             patients.GetRange(1, 3).ForEach(Treat);
             PatientStateData first = patients[0].m_state;
