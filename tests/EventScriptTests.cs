@@ -88,6 +88,19 @@ namespace Lopital.Tests
             Assert.Equal(4.5f, script.GetRemainingTimeHours(), 3);
         }
 
+        [Fact]
+        public void CrashWithoutTreatableConditionStartsWithNoPatients()
+        {
+            TestWorld.Start();
+            Hospital.Instance.m_departments.Clear();
+
+            EventScriptCrash script = StartEvent<EventScriptCrash>("EVENT_CRASH");
+
+            Assert.Empty(Hospital.Instance.GetGroundFloor().m_characters);
+            Assert.Empty(script.m_stateData.m_objectives);
+            Assert.Equal(EventScriptCrash.STATE_ACTIVE, script.m_stateData.m_state);
+        }
+
         /// <summary>
         /// A crash started two successful events into a streak, with four crashes handled before.
         /// </summary>

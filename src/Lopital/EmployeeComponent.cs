@@ -29,20 +29,21 @@ namespace Lopital
         }
 
         /// <summary>
-        /// Takes the workspace picked for this hire as the employee's workplace.
+        /// Finds the home room of the assigned workplace: the room type it stands in, or none
+        /// without a workplace.
         /// </summary>
         public void FindWorkplace()
         {
-            m_state.m_workPlace = HiringManager.Instance.m_workspace;
+            TileObject workPlace = m_state.m_workPlace == null ? null : m_state.m_workPlace.GetEntity();
+            m_state.m_homeRoomType = workPlace == null ? null : workPlace.m_roomType;
         }
 
         /// <summary>
-        /// The room type the workplace stands in, or null without one.
+        /// The home room type found by FindWorkplace, or null.
         /// </summary>
         public GameDBRoomType GetHomeRoomType()
         {
-            TileObject workPlace = m_state.m_workPlace == null ? null : m_state.m_workPlace.GetEntity();
-            return workPlace == null ? null : workPlace.m_roomType;
+            return m_state.m_homeRoomType;
         }
     }
 
@@ -57,6 +58,7 @@ namespace Lopital
         public Shift m_shift;
         public int m_workPlaceFloorIndex;
         public EntityIDPointer<TileObject> m_workPlace;
+        public GameDBPointer<GameDBRoomType> m_homeRoomType;
         public SkillSet m_skillSet = new SkillSet();
     }
 

@@ -63,8 +63,9 @@ namespace Lopital
             // CheckPlayerOccupation.
             float checkOccupationPercentage = CheckOccupationPercentage();
 
-            // Spawn patients
-            for (int i = 0; i < m_stateData.m_event.Entry.m_variations[m_stateData.m_variationIndex].PatientCount; i++)
+            // Spawn patients; none when no condition is treatable, as the random index below
+            // would have no valid range.
+            for (int i = 0; sortedDiagnoses.Count > 0 && i < m_stateData.m_event.Entry.m_variations[m_stateData.m_variationIndex].PatientCount; i++)
             {
                 Vector2i position = MapScriptInterface.Instance.GetRandomSpawnPosition();
                 // UnityEngine.Random.Range with int arguments excludes the upper bound, so the

@@ -688,6 +688,7 @@ namespace Lopital
             GameDBDepartment entry = m_hiredCharacter.GetComponent<EmployeeComponent>().m_state.m_hiredForDepartment.Entry;
             m_hiredCharacter.GetComponent<EmployeeComponent>().m_state.m_shift = m_shift;
             m_hiredCharacter.GetComponent<EmployeeComponent>().m_state.m_workPlaceFloorIndex = floor.m_floorIndex;
+            m_hiredCharacter.GetComponent<EmployeeComponent>().m_state.m_workPlace = m_workspace;
             // Roles are reset and recounted after the workplace is known, so the cached role count
             // matches the new assignment.
             m_hiredCharacter.GetComponent<EmployeeComponent>().FindWorkplace();
