@@ -44,9 +44,9 @@ namespace Lopital
             // indexes the map by department without checking, so any department missing here would
             // fail there.
             m_availableCharacters = new FakeMap<GameDBPointer<GameDBDepartment>, AvailableCharacters>();
-            foreach (GameDBDepartment item in Database.Instance.GetEntries<GameDBDepartment>())
+            foreach (GameDBDepartment gameDBDepartment in Database.Instance.GetEntries<GameDBDepartment>())
             {
-                m_availableCharacters.Put(item, new AvailableCharacters());
+                m_availableCharacters.Put(gameDBDepartment, new AvailableCharacters());
             }
         }
         /// <summary>
@@ -99,7 +99,7 @@ namespace Lopital
                 }
                 if (forceAllcharacters || characterType == LopitalTypes.CharacterDoctorWithInterns)
                 {
-                    for (int j = availableCharacters.m_availableDoctorsWithInterns.Count; j < numberOfCharactersForHire; j++)
+                    for (int i = availableCharacters.m_availableDoctorsWithInterns.Count; i < numberOfCharactersForHire; i++)
                     {
                         // The minimum level comes from the department but is raised to at least 1.
                         var employee = LopitalEntityFactory.CreateCharacterDoctor(gameDBDepartment, null, Vector2i.ZERO_VECTOR, Math.Max(1, gameDBDepartment.MinDoctorLevel), 6);
@@ -118,7 +118,7 @@ namespace Lopital
                     // anesthesiologist specialization index below.
                     if (gameDBDepartment != Database.Instance.GetEntry<GameDBDepartment>("DPT_EMERGENCY") && !gameDBDepartment.HospitalizationWithoutSurgeons)
                     {
-                        for (int k = availableCharacters.m_availableSurgeons.Count; k < numberOfCharactersForHire; k++)
+                        for (int i = availableCharacters.m_availableSurgeons.Count; i < numberOfCharactersForHire; i++)
                         {
                             var employee = LopitalEntityFactory.CreateCharacterDoctor(gameDBDepartment, null, Vector2i.ZERO_VECTOR, 4, 6, gameDBDepartment.SurgerySpecialization);
                             employee.GetComponent<EmployeeComponent>().m_state.m_hiredForDepartment = gameDBDepartment;
@@ -142,7 +142,7 @@ namespace Lopital
                     {
                         specInd = 2;
                     }
-                    for (int j = availableCharacters.m_availableAnesteziologists.Count; j < numberOfCharactersForHire; j++)
+                    for (int i = availableCharacters.m_availableAnesteziologists.Count; i < numberOfCharactersForHire; i++)
                     {
                         var employee = LopitalEntityFactory.CreateCharacterDoctor(gameDBDepartment, null, Vector2i.ZERO_VECTOR, 4, 6, gameDBDepartment.SecondDoctorSpecializations[specInd].Entry);
                         employee.GetComponent<EmployeeComponent>().m_state.m_hiredForDepartment = gameDBDepartment;
@@ -156,7 +156,7 @@ namespace Lopital
 
                 if (forceAllcharacters || characterType == LopitalTypes.CharacterAdvancedDiagnoses)
                 {
-                    for (int j = availableCharacters.m_availableAdvancedDiagnoses.Count; j < numberOfCharactersForHire; j++)
+                    for (int i = availableCharacters.m_availableAdvancedDiagnoses.Count; i < numberOfCharactersForHire; i++)
                     {
                         // Advanced diagnostics doctors always take the first second
                         // specialization, so this only needs a non-empty array, which the
@@ -178,7 +178,7 @@ namespace Lopital
             {
                 if (forceAllcharacters || characterType == LopitalTypes.CharacterNurse)
                 {
-                    for (int l = availableCharacters.m_availableNormalNurses.Count; l < numberOfCharactersForHire; l++)
+                    for (int i = availableCharacters.m_availableNormalNurses.Count; i < numberOfCharactersForHire; i++)
                     {
                         var employee = LopitalEntityFactory.CreateCharacterNurse(null, Vector2i.ZERO_VECTOR, 1, 4);
                         employee.GetComponent<EmployeeComponent>().m_state.m_hiredForDepartment = gameDBDepartment;
@@ -191,7 +191,7 @@ namespace Lopital
                 }
                 if (forceAllcharacters || characterType == LopitalTypes.CharacterReceptionist)
                 {
-                    for (int l2 = availableCharacters.m_availableReceptionists.Count; l2 < numberOfCharactersForHire; l2++)
+                    for (int i = availableCharacters.m_availableReceptionists.Count; i < numberOfCharactersForHire; i++)
                     {
                         var employee = LopitalEntityFactory.CreateCharacterNurse(null, Vector2i.ZERO_VECTOR, 2, 4, Database.Instance.GetEntry<GameDBSkill>("SKILL_NURSE_SPEC_RECEPTIONIST"));
                         employee.GetComponent<EmployeeComponent>().m_state.m_hiredForDepartment = gameDBDepartment;
@@ -205,7 +205,7 @@ namespace Lopital
                 }
                 if (forceAllcharacters || characterType == LopitalTypes.CharacterSurgeryNurse)
                 {
-                    for (int m = availableCharacters.m_availableSurgeryNurses.Count; m < numberOfCharactersForHire; m++)
+                    for (int i = availableCharacters.m_availableSurgeryNurses.Count; i < numberOfCharactersForHire; i++)
                     {
                         var employee = LopitalEntityFactory.CreateCharacterNurse(null, Vector2i.ZERO_VECTOR, 2, 4, Database.Instance.GetEntry<GameDBSkill>("SKILL_NURSE_SPEC_MEDICAL_SURGERY"));
                         employee.GetComponent<EmployeeComponent>().m_state.m_hiredForDepartment = gameDBDepartment;
@@ -218,7 +218,7 @@ namespace Lopital
                 }
                 if (forceAllcharacters || characterType == LopitalTypes.CharacterSpecialistNurse)
                 {
-                    for (int n = availableCharacters.m_availableSpecialistNurses.Count; n < numberOfCharactersForHire; n++)
+                    for (int i = availableCharacters.m_availableSpecialistNurses.Count; i < numberOfCharactersForHire; i++)
                     {
                         var employee = LopitalEntityFactory.CreateCharacterNurse(null, Vector2i.ZERO_VECTOR, 2, 4, Database.Instance.GetEntry<GameDBSkill>("SKILL_NURSE_SPEC_CLINICAL_SPECIALIST"));
                         employee.GetComponent<EmployeeComponent>().m_state.m_hiredForDepartment = gameDBDepartment;
@@ -237,7 +237,7 @@ namespace Lopital
             // them.
             if (forceAllcharacters || characterType == LopitalTypes.CharacterTechnologist)
             {
-                for (int l = availableCharacters.m_availableTechnologists.Count; l < numberOfCharactersForHire; l++)
+                for (int i = availableCharacters.m_availableTechnologists.Count; i < numberOfCharactersForHire; i++)
                 {
                     var employee = LopitalEntityFactory.CreateCharacterLabSpecialist(gameDBDepartment, null, Vector2i.ZERO_VECTOR, 1, 4);
                     employee.GetComponent<EmployeeComponent>().m_state.m_hiredForDepartment = gameDBDepartment;
@@ -250,7 +250,7 @@ namespace Lopital
             }
             if (forceAllcharacters || characterType == LopitalTypes.CharacterAdvancedBiochemist)
             {
-                for (int l = availableCharacters.m_availableAdvancedBiochemists.Count; l < numberOfCharactersForHire; l++)
+                for (int i = availableCharacters.m_availableAdvancedBiochemists.Count; i < numberOfCharactersForHire; i++)
                 {
                     var employee = LopitalEntityFactory.CreateCharacterLabSpecialist(gameDBDepartment, null, Vector2i.ZERO_VECTOR, 2, 4, Database.Instance.GetEntry<GameDBSkill>("SKILL_LAB_SPECIALIST_SPEC_BIOCHEMISTRY"));
                     employee.GetComponent<EmployeeComponent>().m_state.m_hiredForDepartment = gameDBDepartment;
@@ -263,7 +263,7 @@ namespace Lopital
             }
             if (forceAllcharacters || characterType == LopitalTypes.CharacterRadiolog)
             {
-                for (int l = availableCharacters.m_availableRadiologists.Count; l < numberOfCharactersForHire; l++)
+                for (int i = availableCharacters.m_availableRadiologists.Count; i < numberOfCharactersForHire; i++)
                 {
                     var employee = LopitalEntityFactory.CreateCharacterLabSpecialist(gameDBDepartment, null, Vector2i.ZERO_VECTOR, 2, 4, Database.Instance.GetEntry<GameDBSkill>("SKILL_LAB_SPECIALIST_SPEC_RADIOLOGY"));
                     employee.GetComponent<EmployeeComponent>().m_state.m_hiredForDepartment = gameDBDepartment;
@@ -280,7 +280,7 @@ namespace Lopital
             {
                 if (forceAllcharacters || characterType == LopitalTypes.CharacterPharmacologist)
                 {
-                    for (int l = availableCharacters.m_availablePharmacologists.Count; l < numberOfCharactersForHire; l++)
+                    for (int i = availableCharacters.m_availablePharmacologists.Count; i < numberOfCharactersForHire; i++)
                     {
                         var employee = LopitalEntityFactory.CreateCharacterLabSpecialist(gameDBDepartment, null, Vector2i.ZERO_VECTOR, 2, 4, Database.Instance.GetEntry<GameDBSkill>("DLC_SKILL_LAB_SPECIALIST_SPEC_PHARMACOLOGY"));
                         employee.GetComponent<EmployeeComponent>().m_state.m_hiredForDepartment = gameDBDepartment;
@@ -293,7 +293,7 @@ namespace Lopital
                 }
                 if (forceAllcharacters || characterType == LopitalTypes.CharacterVendorJanitor)
                 {
-                    for (int l = availableCharacters.m_availableVendorJanitors.Count; l < numberOfCharactersForHire; l++)
+                    for (int i = availableCharacters.m_availableVendorJanitors.Count; i < numberOfCharactersForHire; i++)
                     {
                         var employee = LopitalEntityFactory.CreateCharacterJanitor(null, Vector2i.ZERO_VECTOR, 2, 4, Database.Instance.GetEntry<GameDBSkill>("DLC_SKILL_JANITOR_SPEC_VENDOR"));
                         employee.GetComponent<EmployeeComponent>().m_state.m_hiredForDepartment = gameDBDepartment;
@@ -306,7 +306,7 @@ namespace Lopital
                 }
                 if (forceAllcharacters || characterType == LopitalTypes.CharacterManagerJanitor)
                 {
-                    for (int l = availableCharacters.m_availableManagerJanitors.Count; l < numberOfCharactersForHire; l++)
+                    for (int i = availableCharacters.m_availableManagerJanitors.Count; i < numberOfCharactersForHire; i++)
                     {
                         var employee = LopitalEntityFactory.CreateCharacterJanitor(null, Vector2i.ZERO_VECTOR, 2, 4, Database.Instance.GetEntry<GameDBSkill>("DLC_SKILL_JANITOR_SPEC_MANAGER"));
                         employee.GetComponent<EmployeeComponent>().m_state.m_hiredForDepartment = gameDBDepartment;
@@ -320,7 +320,7 @@ namespace Lopital
             }
             if (forceAllcharacters || characterType == LopitalTypes.CharacterUSGTechnologist)
             {
-                for (int l = availableCharacters.m_availableUSGTechnologists.Count; l < numberOfCharactersForHire; l++)
+                for (int i = availableCharacters.m_availableUSGTechnologists.Count; i < numberOfCharactersForHire; i++)
                 {
                     var employee = LopitalEntityFactory.CreateCharacterLabSpecialist(gameDBDepartment, null, Vector2i.ZERO_VECTOR, 2, 4, Database.Instance.GetEntry<GameDBSkill>("SKILL_LAB_SPECIALIST_SPEC_USG"));
                     employee.GetComponent<EmployeeComponent>().m_state.m_hiredForDepartment = gameDBDepartment;
@@ -337,7 +337,7 @@ namespace Lopital
                 // checked inside the type test here.
                 if (!gameDBDepartment.NoDiagnoses)
                 {
-                    for (int l = availableCharacters.m_availableNeurologists.Count; l < numberOfCharactersForHire; l++)
+                    for (int i = availableCharacters.m_availableNeurologists.Count; i < numberOfCharactersForHire; i++)
                     {
                         var employee = LopitalEntityFactory.CreateCharacterLabSpecialist(gameDBDepartment, null, Vector2i.ZERO_VECTOR, 2, 4, Database.Instance.GetEntry<GameDBSkill>("SKILL_LAB_SPECIALIST_SPEC_NEUROLOGY"));
                         employee.GetComponent<EmployeeComponent>().m_state.m_hiredForDepartment = gameDBDepartment;
@@ -352,7 +352,7 @@ namespace Lopital
             }
             if (forceAllcharacters || characterType == LopitalTypes.CharacterCardiolog)
             {
-                for (int l = availableCharacters.m_availableCardiologists.Count; l < numberOfCharactersForHire; l++)
+                for (int i = availableCharacters.m_availableCardiologists.Count; i < numberOfCharactersForHire; i++)
                 {
                     var employee = LopitalEntityFactory.CreateCharacterLabSpecialist(gameDBDepartment, null, Vector2i.ZERO_VECTOR, 2, 4, Database.Instance.GetEntry<GameDBSkill>("SKILL_LAB_SPECIALIST_SPEC_CARDIOLOGY"));
                     employee.GetComponent<EmployeeComponent>().m_state.m_hiredForDepartment = gameDBDepartment;
@@ -365,7 +365,7 @@ namespace Lopital
             }
             if (forceAllcharacters || characterType == LopitalTypes.CharacterJanitor)
             {
-                for (int o = availableCharacters.m_availableNormalJanitors.Count; o < numberOfCharactersForHire; o++)
+                for (int i = availableCharacters.m_availableNormalJanitors.Count; i < numberOfCharactersForHire; i++)
                 {
                     var employee = LopitalEntityFactory.CreateCharacterJanitor(null, Vector2i.ZERO_VECTOR, 1, 4);
                     employee.GetComponent<EmployeeComponent>().m_state.m_hiredForDepartment = gameDBDepartment;
@@ -685,7 +685,7 @@ namespace Lopital
             // The department taken from the character's hiring data decides which pool the
             // character leaves. It can differ from the department passed in, which is only used
             // for dress codes and validation.
-            GameDBDepartment entry = m_hiredCharacter.GetComponent<EmployeeComponent>().m_state.m_hiredForDepartment.Entry;
+            GameDBDepartment hiredForDepartment = m_hiredCharacter.GetComponent<EmployeeComponent>().m_state.m_hiredForDepartment.Entry;
             m_hiredCharacter.GetComponent<EmployeeComponent>().m_state.m_shift = m_shift;
             m_hiredCharacter.GetComponent<EmployeeComponent>().m_state.m_workPlaceFloorIndex = floor.m_floorIndex;
             m_hiredCharacter.GetComponent<EmployeeComponent>().m_state.m_workPlace = m_workspace;
@@ -759,10 +759,10 @@ namespace Lopital
             // Removal must come before the refill below. The refill counts the list to decide how
             // many to create, so a hired person still in the list would block their own
             // replacement.
-            m_availableCharacters[entry].RemoveCharacter(m_hiredCharacter);
+            m_availableCharacters[hiredForDepartment].RemoveCharacter(m_hiredCharacter);
             // forceAllcharacters is false, so only the hired person's role list is topped up.
             // Other roles keep their current candidates until the next day start.
-            GenerateAvailableCharacters(m_availableCharacters[entry], entry, m_hiredCharacter.GetComponent<EmployeeComponent>().m_state.m_employeeType, false);
+            GenerateAvailableCharacters(m_availableCharacters[hiredForDepartment], hiredForDepartment, m_hiredCharacter.GetComponent<EmployeeComponent>().m_state.m_employeeType, false);
             // Cleared only after the refill, because the refill reads the employee type from this
             // entity.
             m_hiredCharacter = null;
