@@ -59,9 +59,7 @@ namespace Lopital
             }
 
             List<GameDBMedicalCondition> sortedDiagnoses = TutorialController.Instance.SortAvailableMedicalConditions(diagnoses);
-            // This is a patient count, not a percentage; it is passed as the bound for
-            // CheckPlayerOccupation.
-            float checkOccupationPercentage = CheckOccupationPercentage();
+            float occupationPatientCount = CheckOccupationPercentage();
 
             // Spawn patients; none when no condition is treatable, as the random index below
             // would have no valid range.
@@ -70,7 +68,7 @@ namespace Lopital
                 Vector2i position = MapScriptInterface.Instance.GetRandomSpawnPosition();
                 // UnityEngine.Random.Range with int arguments excludes the upper bound, so the
                 // index stays within 0..Count-1.
-                Entity patient = LopitalEntityFactory.CreateCharacterPatient(floor, position, sortedDiagnoses[UnityEngine.Random.Range(0, sortedDiagnoses.Count)], PatientMobility.IMOBILE, Database.Instance.GetEntry<GameDBInsuranceCompany>("IN_COM_CAMPAIGN"), -1, CheckPlayerOccupation(i, checkOccupationPercentage));
+                Entity patient = LopitalEntityFactory.CreateCharacterPatient(floor, position, sortedDiagnoses[UnityEngine.Random.Range(0, sortedDiagnoses.Count)], PatientMobility.IMOBILE, Database.Instance.GetEntry<GameDBInsuranceCompany>("IN_COM_CAMPAIGN"), -1, CheckPlayerOccupation(i, occupationPatientCount));
                 patient.GetComponent<BehaviorPatient>().m_state.m_eventState = PatientEventState.ACTIVE;
                 patient.GetComponent<BehaviorPatient>().m_state.m_fromLevel = true;
                 patient.GetComponent<BehaviorPatient>().m_state.m_fromEvent = true;
@@ -272,11 +270,11 @@ namespace Lopital
         /// Checks if a patient is supposed to be an occupation or a normal spawn patient when creating them.
         /// </summary>
         /// <returns>Returns null or an occupation based on a percentage given by each event using this function.</returns>
-        private string CheckPlayerOccupation(int index, float patientPercentage)
+        private string CheckPlayerOccupation(int index, float occupationPatientCount)
         {
             // The first patients by spawn index, up to the computed count, get the occupation; the
             // rest get null.
-            return index < patientPercentage ? m_stateData.m_event.Entry.m_variations[m_stateData.m_variationIndex].PatientOccupation : null;
+            return index < occupationPatientCount ? m_stateData.m_event.Entry.m_variations[m_stateData.m_variationIndex].PatientOccupation : null;
         }
 
         /// <summary>

@@ -57,8 +57,7 @@ namespace Lopital
             }
 
             List<GameDBMedicalCondition> sortedDiagnoses = TutorialController.Instance.SortAvailableMedicalConditions(diagnoses);
-            // This is a count of mobile patients that get the occupation, not a percentage.
-            float checkOccupationPercentage = CheckOccupationPercentage();
+            float occupationPatientCount = CheckOccupationPercentage();
 
             // Spawn patients
             if (sortedDiagnoses.Count > 0)
@@ -69,7 +68,7 @@ namespace Lopital
                 {
                     Vector2i position = MapScriptInterface.Instance.GetRandomSpawnPosition();
                     // These patients are mobile and walk in; the disaster wave below is immobile.
-                    Entity patient = LopitalEntityFactory.CreateCharacterPatient(floor, position, sortedDiagnoses[UnityEngine.Random.Range(0, sortedDiagnoses.Count)], PatientMobility.MOBILE, Database.Instance.GetEntry<GameDBInsuranceCompany>("IN_COM_CAMPAIGN"), -1, CheckPlayerOccupation(i, checkOccupationPercentage));
+                    Entity patient = LopitalEntityFactory.CreateCharacterPatient(floor, position, sortedDiagnoses[UnityEngine.Random.Range(0, sortedDiagnoses.Count)], PatientMobility.MOBILE, Database.Instance.GetEntry<GameDBInsuranceCompany>("IN_COM_CAMPAIGN"), -1, CheckPlayerOccupation(i, occupationPatientCount));
                     // Arrivals are staggered by index plus a random 0 to 2 steps of 0.016 hours.
                     // For example, i = 3 with a random 2 gives 5 * 0.016 = 0.08 hours after now.
                     patient.GetComponent<BehaviorPatient>().m_state.m_fVisitTime = DayTime.Instance.GetDayTimeHours() + (i + UnityEngine.Random.Range(0, 3)) * 0.016f;
@@ -111,7 +110,7 @@ namespace Lopital
             // This list is sorted separately, so an empty result skips only the disaster wave.
             List<GameDBMedicalCondition> disasterSortedDiagnoses = TutorialController.Instance.SortAvailableMedicalConditions(disasterDiagnoses);
             // This is a count of disaster patients that get the disaster occupation.
-            float checkDisasterOccupationPercentage = CheckDisasterOccupationPercentage();
+            float disasterOccupationPatientCount = CheckDisasterOccupationPercentage();
 
             // Without this guard the random index below would have no valid range.
             if (disasterSortedDiagnoses.Count > 0)
@@ -120,7 +119,7 @@ namespace Lopital
                 {
                     Vector2i position = MapScriptInterface.Instance.GetRandomSpawnPosition();
                     // Disaster victims are immobile and use their own occupation rule.
-                    Entity patient = LopitalEntityFactory.CreateCharacterPatient(floor, position, disasterSortedDiagnoses[UnityEngine.Random.Range(0, disasterSortedDiagnoses.Count)], PatientMobility.IMOBILE, Database.Instance.GetEntry<GameDBInsuranceCompany>("IN_COM_CAMPAIGN"), -1, CheckDisasterPlayerOccupation(i, checkDisasterOccupationPercentage));
+                    Entity patient = LopitalEntityFactory.CreateCharacterPatient(floor, position, disasterSortedDiagnoses[UnityEngine.Random.Range(0, disasterSortedDiagnoses.Count)], PatientMobility.IMOBILE, Database.Instance.GetEntry<GameDBInsuranceCompany>("IN_COM_CAMPAIGN"), -1, CheckDisasterPlayerOccupation(i, disasterOccupationPatientCount));
                     patient.GetComponent<BehaviorPatient>().m_state.m_eventState = PatientEventState.ACTIVE;
                     patient.GetComponent<BehaviorPatient>().m_state.m_fromLevel = true;
                     patient.GetComponent<BehaviorPatient>().m_state.m_fromEvent = true;
@@ -316,9 +315,9 @@ namespace Lopital
         /// Checks if a patient is supposed to be an occupation or a normal spawn patient when creating them.
         /// </summary>
         /// <returns>Returns null or an occupation based on a percentage given by each event using this function.</returns>
-        private string CheckPlayerOccupation(int index, float patientPercentage)
+        private string CheckPlayerOccupation(int index, float occupationPatientCount)
         {
-            return index < patientPercentage ? m_stateData.m_event.Entry.m_variations[m_stateData.m_variationIndex].PatientOccupation : null;
+            return index < occupationPatientCount ? m_stateData.m_event.Entry.m_variations[m_stateData.m_variationIndex].PatientOccupation : null;
         }
 
         /// <summary>
@@ -343,11 +342,11 @@ namespace Lopital
         /// Checks if a disaster patient is supposed to be an occupation or a normal spawn patient when creating them.
         /// </summary>
         /// <returns>Returns null or an occupation based on a percentage given by each event using this function.</returns>
-        private string CheckDisasterPlayerOccupation(int index, float patientPercentage)
+        private string CheckDisasterPlayerOccupation(int index, float occupationPatientCount)
         {
             // The first disaster victims by index, up to the computed count, get the disaster
             // occupation.
-            return index < patientPercentage ? m_stateData.m_event.Entry.m_variations[m_stateData.m_variationIndex].PatientDisasterOccupation : null;
+            return index < occupationPatientCount ? m_stateData.m_event.Entry.m_variations[m_stateData.m_variationIndex].PatientDisasterOccupation : null;
         }
 
         /// <summary>
