@@ -1,4 +1,4 @@
-// The start: does the host's part (the engine's and the rest of the game's) and drives each job once.
+// The start: does the host's part (the engine's and the rest of the game's) and runs each part of the scripts once.
 using System;
 using System.IO;
 using System.Linq;
